@@ -46,6 +46,7 @@ namespace ExtractPayrollFromTlogT
                 if (!File.Exists(inFile))
                 {
                     System.Console.WriteLine("Cannot find input file.");
+                    Environment.ExitCode = 1;
                     return;
                 }
                 //make sure output files are empty
@@ -62,6 +63,7 @@ namespace ExtractPayrollFromTlogT
                 {
                     System.Console.WriteLine("Error creating US output file.");
                     System.Console.WriteLine(errEx.Message);
+                    Environment.ExitCode = 1;
                     return;
                 }
                 try
@@ -75,6 +77,7 @@ namespace ExtractPayrollFromTlogT
                 {
                     System.Console.WriteLine("Error creating CA output file.");
                     System.Console.WriteLine(errEx.Message);
+                    Environment.ExitCode = 1;
                     return;
                 }
                 //read input file
@@ -154,6 +157,7 @@ namespace ExtractPayrollFromTlogT
                     // Any records already written before the failure stay in the output files.
                     System.Console.WriteLine("Error creating output files.");
                     System.Console.WriteLine(errEx.Message);
+                    Environment.ExitCode = 1;
                 }                
             }
             else

@@ -14,6 +14,7 @@ namespace ExtractPayrollFromTlogT.Tests
 
         public void Dispose()
         {
+            Environment.ExitCode = 0;
             Directory.Delete(dir, true);
         }
 
@@ -28,9 +29,10 @@ namespace ExtractPayrollFromTlogT.Tests
             return InDir("log.txt");
         }
 
-        // Runs the program's entry point and returns what it printed.
+        // Runs the program's entry point and returns what it printed; its exit code is left in Environment.ExitCode.
         string Run(params string[] args)
         {
+            Environment.ExitCode = 0;
             TextWriter console = Console.Out;
             StringWriter output = new StringWriter();
             Console.SetOut(output);
@@ -52,6 +54,7 @@ namespace ExtractPayrollFromTlogT.Tests
             for (int run = 0; run < 2; run++)
             {
                 Assert.Equal("", Run(log, InDir("us.txt"), InDir("ca.txt")));
+                Assert.Equal(0, Environment.ExitCode);
                 Assert.Equal(new[] { "90\t1001\tUS one", "90\t30123\tUS two" }, File.ReadAllLines(InDir("us.txt")));
                 Assert.Equal(new[] { "90\t3012\tCA" }, File.ReadAllLines(InDir("ca.txt")));
             }
@@ -77,11 +80,13 @@ namespace ExtractPayrollFromTlogT.Tests
         }
 
         [Fact]
-        public void ErrorsArePrinted()
+        public void ErrorsArePrintedAndFailTheRun()
         {
             Assert.Contains("Cannot find input file.", Run(InDir("none.txt"), InDir("us.txt"), InDir("ca.txt")));
+            Assert.Equal(1, Environment.ExitCode);
             string usInMissingFolder = Path.Combine(dir, "missing", "us.txt");
             Assert.Contains("Error creating output files.", Run(Log("90\t1001\tUS"), usInMissingFolder, InDir("ca.txt")));
+            Assert.Equal(1, Environment.ExitCode);
         }
     }
 }
